@@ -1,0 +1,13 @@
+namespace PriroNia
+{
+    public class ComboboxItem
+    {
+        public string Text { get; set; }
+        public object Value { get; set; }
+        
+        public override string ToString()
+        {
+            return Text;
+        }
+    }
+}

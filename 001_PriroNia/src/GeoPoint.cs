@@ -1,0 +1,13 @@
+using Newtonsoft.Json;
+
+namespace PriroNia
+{
+    public class GeoPoint
+    {
+        [JsonProperty("lat")]
+        public double Latitude;
+
+        [JsonProperty("lon")]
+        public double Longtitude;
+    }
+}
