@@ -95,26 +95,28 @@ namespace ObdaviaServer
                 orderCars[order.Id] = carId;
             }
 
-            var times = new Dictionary<(uint, bool), string>();
-            var result = new Delivery.DeliveryResult
+            var cars = request.Cars.Select(car => PlanCar(car, carOrders[car.Id])).ToList();
+            var stops = cars.SelectMany(car => car.Route).Where(point => point.OrderId != null).ToList();
+            string ArrivalTime(uint orderId, uint type) =>
+                stops.Where(point => point.OrderId == orderId && point.Type == type)
+                    .Select(point => point.ArrivalTime.ToString("HH:mm")).FirstOrDefault() ?? "";
+            return new Delivery.DeliveryResult
             {
-                Cars = request.Cars.Select(car => PlanCar(car, carOrders[car.Id], times)).ToList()
+                Cars = cars,
+                Orders = request.Orders.Select(order => new Delivery.DeliveryOrderResult
+                {
+                    OrderId = order.Id,
+                    CarId = orderCars[order.Id],
+                    LoadTime = ArrivalTime(order.Id, 1),
+                    HandOverTime = ArrivalTime(order.Id, 2)
+                }).ToList()
             };
-            result.Orders = request.Orders.Select(order => new Delivery.DeliveryOrderResult
-            {
-                OrderId = order.Id,
-                CarId = orderCars[order.Id],
-                LoadTime = times.GetValueOrDefault((order.Id, true), ""),
-                HandOverTime = times.GetValueOrDefault((order.Id, false), "")
-            }).ToList();
-            return result;
         }
 
         /// <summary>
         /// Маршрут машины: начальная точка, затем погрузки и выдачи заказов в заданном порядке (иначе погрузка перед выдачей)
         /// </summary>
-        static Delivery.DeliveryCarResult PlanCar(Delivery.DeliveryCar car, List<Delivery.DeliveryOrder> orders,
-            Dictionary<(uint, bool), string> times)
+        static Delivery.DeliveryCarResult PlanCar(Delivery.DeliveryCar car, List<Delivery.DeliveryOrder> orders)
         {
             var carResult = new Delivery.DeliveryCarResult
             {
@@ -151,7 +153,6 @@ namespace ObdaviaServer
                     OrderId = stop.Order.Id,
                     Description = string.Format("Заказ {0}: {1} в {2:HH:mm}", stop.Order.Id, stop.IsLoading ? "погрузка" : "выдача", time)
                 });
-                times[(stop.Order.Id, stop.IsLoading)] = time.ToString("HH:mm");
                 time = time.AddMinutes(stop.IsLoading ? stop.Order.LoadDuration : stop.Order.HandOverDuration);
                 position = target;
             }
