@@ -37,6 +37,11 @@ namespace PriroNia
         /// </summary>
         private readonly RequestedRoutePointsManager _requestedRoutePointsManager;
 
+        /// <summary>
+        /// Номер последнего запроса на расчет маршрута
+        /// </summary>
+        private int _routeRequestNumber;
+
         public MainWindow()
         {
             InitializeComponent();
@@ -120,14 +125,22 @@ namespace PriroNia
         /// </summary>
         private string GetSessionId()
         {
-            var urlNewSession = ConfigurationManager.AppSettings["ObdaviaUrl"] + "api/new_session";
-            var newSessionRequest = (HttpWebRequest)WebRequest.Create(urlNewSession);
+            try
+            {
+                var urlNewSession = ConfigurationManager.AppSettings["ObdaviaUrl"] + "api/new_session";
+                var newSessionRequest = (HttpWebRequest)WebRequest.Create(urlNewSession);
 
-            newSessionRequest.Method = "GET";
+                newSessionRequest.Method = "GET";
 
-            var newSessionResponse = (HttpWebResponse)newSessionRequest.GetResponse();
-            using (var reader = new StreamReader(newSessionResponse.GetResponseStream()))
-                return reader.ReadToEnd();
+                var newSessionResponse = (HttpWebResponse)newSessionRequest.GetResponse();
+                using (var reader = new StreamReader(newSessionResponse.GetResponseStream()))
+                    return reader.ReadToEnd();
+            }
+            catch (Exception)
+            {
+                // Сервер недоступен: FillRoadVariants сообщит об этом и закроет окно
+                return null;
+            }
         }
 
         /// <summary>
@@ -194,10 +207,12 @@ namespace PriroNia
         /// <summary>
         /// Вычисляет маршрут по точкам, добавленным в карту, и параметрам, заданным в контролах
         /// </summary>
-        private void CalculateRoute()
+        private async void CalculateRoute()
         {
             if (!_requestedRoutePointsManager.HasDataToRequest())
                 return;
+
+            var requestNumber = ++_routeRequestNumber;
 
             // Параметры расчета маршрута
             var routeRequest = new RouteRequest
@@ -239,50 +254,65 @@ namespace PriroNia
             httpRequest.Method = "POST";
             httpRequest.Timeout = 300000;
 
-            // Шлем запрос на расчет маршрута
-            using (var requestStream = new StreamWriter(httpRequest.GetRequestStream()))
-            { 
-                string json = JsonConvert.SerializeObject(routeRequest);
+            string responseFromServer;
+            try
+            {
+                // Запрос выполняется в фоне, чтобы не блокировать интерфейс
+                responseFromServer = await Task.Run(() =>
+                {
+                    // Шлем запрос на расчет маршрута
+                    using (var requestStream = new StreamWriter(httpRequest.GetRequestStream()))
+                    {
+                        string json = JsonConvert.SerializeObject(routeRequest);
 
-                    requestStream.Write(json);
-                    requestStream.Flush();
-                    requestStream.Close();
+                        requestStream.Write(json);
+                        requestStream.Flush();
+                        requestStream.Close();
+                    }
+
+                    // Получаем расчитанный результат
+                    var httpResponse = (HttpWebResponse)httpRequest.GetResponse();
+
+                    using (var responseStream = new StreamReader(httpResponse.GetResponseStream()))
+                        return responseStream.ReadToEnd();
+                });
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+                return;
             }
 
-            // Получаем расчитанный результат
-            var httpResponse = (HttpWebResponse)httpRequest.GetResponse();
+            // Пока шел запрос, точки маршрута изменились: результат устарел
+            if (requestNumber != _routeRequestNumber)
+                return;
 
-            using (var responseStream = new StreamReader(httpResponse.GetResponseStream()))
+            if (string.IsNullOrEmpty(responseFromServer))
             {
-                string responseFromServer = responseStream.ReadToEnd();
+                MessageBox.Show("Empty result. Please, check data or access key.");
+                return;
+            }
 
-                if (string.IsNullOrEmpty(responseFromServer))
-                {
-                    MessageBox.Show("Empty result. Please, check data or access key.");
-                    return;
-                }
+            try
+            {
+                var result = JsonConvert.DeserializeObject<RouteResponse>(responseFromServer);
 
-                try
-                {
-                    var result = JsonConvert.DeserializeObject<RouteResponse>(responseFromServer);
+                _routesVisualManager.Clear();
+                var locations = new List<Location>();
+                foreach (var point in result.Points)
+                    locations.Add(new Location { Latitude = point.Lat, Longitude = point.Lon });
+                _routesVisualManager.AddSegment(1, locations, "Маршрут");
 
-                    _routesVisualManager.Clear();
-                    var locations = new List<Location>();
-                    foreach (var point in result.Points)
-                        locations.Add(new Location { Latitude = point.Lat, Longitude = point.Lon });
-                    _routesVisualManager.AddSegment(1, locations, "Маршрут");
+                var seconds = (int)result.TotalTime % 60;
+                var minutes = (int) (result.TotalTime / 60) % 60;
+                var hours = (int) result.TotalTime / 3600;
 
-                    var seconds = (int)result.TotalTime % 60;
-                    var minutes = (int) (result.TotalTime / 60) % 60;
-                    var hours = (int) result.TotalTime / 3600;
-
-                    InfoStatus.Text = string.Format("Длина: {0:f2} км. Время: {1:d2}ч. {2:d2}м. {3:d2}с.", result.TotalLength / 1000.0, hours, minutes, seconds);
-                }
-                catch (Exception ex)
-                {
-                    MessageBox.Show(ex.Message);
-                }
-           }
+                InfoStatus.Text = string.Format("Длина: {0:f2} км. Время: {1:d2}ч. {2:d2}м. {3:d2}с.", result.TotalLength / 1000.0, hours, minutes, seconds);
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
         }
 
         /// <summary>
@@ -496,6 +526,7 @@ namespace PriroNia
         {
             _requestedRoutePointsManager.Clear();
             _routesVisualManager.Clear();
+            _routeRequestNumber++;
 
             InfoStatus.Text = "Двойной клик - поставить точку маршрута";
         }
