@@ -92,14 +92,14 @@ namespace PriroNia
                 var mapCenterLat = MapControl.Center.Latitude;
                 var mapCenterLon = MapControl.Center.Longitude;
 
-                var task = Task.Run((Action) (() => SearchAddress(item.SearchQueryWithHouse, mapCenterLat, mapCenterLon)));
+                Task.Run(() => SearchAddress(item.SearchQueryWithHouse, mapCenterLat, mapCenterLon));
             };
             SearchAddressBox.SearchAddress += s =>
             {
                 var mapCenterLat = MapControl.Center.Latitude;
                 var mapCenterLon = MapControl.Center.Longitude;
 
-                var task = Task.Run((Action) (() => SearchAddress(s, mapCenterLat, mapCenterLon)));
+                Task.Run(() => SearchAddress(s, mapCenterLat, mapCenterLon));
             };
 
             SearchCityBox.CitySelected += item =>
@@ -107,14 +107,14 @@ namespace PriroNia
                 var mapCenterLat = MapControl.Center.Latitude;
                 var mapCenterLon = MapControl.Center.Longitude;
 
-                var task = Task.Run((Action) (() => SearchCity(item.SearchQueryWithHouse, mapCenterLat, mapCenterLon)));
+                Task.Run(() => SearchCity(item.SearchQueryWithHouse, mapCenterLat, mapCenterLon));
             };
             SearchCityBox.SearchCity += s =>
             {
                 var mapCenterLat = MapControl.Center.Latitude;
                 var mapCenterLon = MapControl.Center.Longitude;
 
-                var task = Task.Run((Action) (() => SearchCity(s, mapCenterLat, mapCenterLon)));
+                Task.Run(() => SearchCity(s, mapCenterLat, mapCenterLon));
             };
 
             FillRoadVariants();
@@ -193,9 +193,7 @@ namespace PriroNia
                 {
                     var responseFromServer = reader.ReadToEnd();
 
-                    var result = JsonConvert.DeserializeObject<RoadVariants>(responseFromServer);
-
-                    return result;
+                    return JsonConvert.DeserializeObject<RoadVariants>(responseFromServer);
                 }
             }
             catch (Exception)
@@ -429,7 +427,7 @@ namespace PriroNia
         {
             if (!SearchAddressBox.Dispatcher.CheckAccess())
             {
-                SearchAddressBox.Dispatcher.Invoke((Action)(() => SetAddressAutocompleteData(itemsSource)));
+                SearchAddressBox.Dispatcher.Invoke(() => SetAddressAutocompleteData(itemsSource));
                 return;
             }
 
@@ -456,7 +454,7 @@ namespace PriroNia
         {
             if (!SearchAddressBox.Dispatcher.CheckAccess())
             {
-                SearchAddressBox.Dispatcher.Invoke((Action)SearchAddressPopulateComplete);
+                SearchAddressBox.Dispatcher.Invoke(SearchAddressPopulateComplete);
                 return;
             }
             SearchAddressBox.PopulateComplete();
@@ -471,7 +469,7 @@ namespace PriroNia
 
             if (!SearchAddressBox.Dispatcher.CheckAccess())
             {
-                SearchAddressBox.Dispatcher.Invoke((Action)(() => ShowAddressOnMap(itemsSource)));
+                SearchAddressBox.Dispatcher.Invoke(() => ShowAddressOnMap(itemsSource));
                 return;
             }
 
@@ -488,7 +486,7 @@ namespace PriroNia
 
             if (!SearchAddressBox.Dispatcher.CheckAccess())
             {
-                SearchAddressBox.Dispatcher.Invoke((Action)(() => ShowCityOnMap(itemsSource)));
+                SearchAddressBox.Dispatcher.Invoke(() => ShowCityOnMap(itemsSource));
                 return;
             }
 
