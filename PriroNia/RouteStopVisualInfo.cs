@@ -92,13 +92,13 @@ namespace PriroNia
 			};
 		}
 
-		void Invalidate()
 		/*
 		 * Not sure if the thing is located under mouse - need to be honest showing the tooltip.
 		 * This might be because the way of hittesting. Might need arguments of region and an actual map control, 
 		 * but they feel far too complex to use.
 		 * Thus, using a simple alternative - first remove from the parent graph and afterwords return. 
 		 */
+		void Invalidate()
 		{
 			_mapControl.Children.Remove (_routeStop);
 			_mapControl.Children.Add (_routeStop);

@@ -26,9 +26,9 @@ namespace PriroNia
                 args.Cancel = true;
 
                 string searchText;
-                var mem = _selectedBoxItem;
+                var selectedBoxItem = _selectedBoxItem;
            
-                if ((mem == null) || (prefix.Length > 0))
+                if ((selectedBoxItem == null) || (prefix.Length > 0))
                 {
                     if (_lastSearchItem != null)
                     {
@@ -46,7 +46,7 @@ namespace PriroNia
                 }
                 else
                 {
-                    searchText = mem.SearchQuery;
+                    searchText = selectedBoxItem.SearchQuery;
                 }
                         
                 SearchAddress(searchText);
@@ -64,20 +64,20 @@ namespace PriroNia
 
             DropDownClosed += (sender, args) =>
             {
-                var mem = _selectedBoxItem;
-                if (mem == null)
+                var selectedBoxItem = _selectedBoxItem;
+                if (selectedBoxItem == null)
                     return;
-                _lastSearchItem = mem;
+                _lastSearchItem = selectedBoxItem;
                 AddressSelected(_lastSearchItem);
 
-                if (mem.House.Equals(string.Empty))
+                if (selectedBoxItem.House.Equals(string.Empty))
                 {
                     PopulatingEventArgs e = new PopulatingEventArgs("", PopulatingEvent);
                     OnPopulating(e);
                     return;
                 }
 
-                SearchAddress(mem.SearchQueryWithHouse);
+                SearchAddress(selectedBoxItem.SearchQueryWithHouse);
             };
 
             SetAutocompleteItemTemplate();

@@ -115,33 +115,33 @@ namespace PriroNia
         /// </summary>
         public void PreCalculateStrings()
         {
-            var building = new StringBuilder(StreetName);
-            building.AppendAddressPart(StreetType);
-            building.AppendAddressPart(Toponim);
-            AutocompliteTextWithoutHouse = building.ToString();
-            building.Append(", " + House);
-            AutocompliteText = building.ToString();
+            var builder = new StringBuilder(StreetName);
+            builder.AppendAddressPart(StreetType);
+            builder.AppendAddressPart(Toponim);
+            AutocompliteTextWithoutHouse = builder.ToString();
+            builder.Append(", " + House);
+            AutocompliteText = builder.ToString();
 
 
-            building = new StringBuilder(Settlement);
+            builder = new StringBuilder(Settlement);
             if (!(Province.Equals("Москва") && Settlement.Equals("Москва")) && !(Province.Equals("Санкт-Петербург") && Settlement.Equals("Санкт-Петербург")))
             {
-                building.AppendAddressPart(Province);
+                builder.AppendAddressPart(Province);
             }
-            building.AppendAddressPart(Country);
-            AddressSettlementText = building.ToString();
+            builder.AppendAddressPart(Country);
+            AddressSettlementText = builder.ToString();
 
-            building = new StringBuilder(StreetName);
-            building.Append("," + StreetType);
-            building.Append("," + Toponim);
-            building.Append("," + Settlement);
-            building.Append("," + Region);
-            building.Append("," + AO);
-            building.Append("," + Province);
-            building.Append("," + Country + ",");
-            SearchQuery = building.ToString();
-            building.Append(House);
-            SearchQueryWithHouse = building.ToString();
+            builder = new StringBuilder(StreetName);
+            builder.Append("," + StreetType);
+            builder.Append("," + Toponim);
+            builder.Append("," + Settlement);
+            builder.Append("," + Region);
+            builder.Append("," + AO);
+            builder.Append("," + Province);
+            builder.Append("," + Country + ",");
+            SearchQuery = builder.ToString();
+            builder.Append(House);
+            SearchQueryWithHouse = builder.ToString();
         }
 
         public override string ToString()

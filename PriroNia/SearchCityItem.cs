@@ -87,20 +87,20 @@ namespace PriroNia
         /// </summary>
         public void PreCalculateStrings()
         {
-            var building = new StringBuilder(Settlement);
+            var builder = new StringBuilder(Settlement);
             if (!(Province.Equals("Москва") && Settlement.Equals("Москва")) && !(Province.Equals("Санкт-Петербург") && Settlement.Equals("Санкт-Петербург")))
             {
-                building.AppendAddressPart(Province);
+                builder.AppendAddressPart(Province);
             }
-            building.AppendAddressPart(Country);
-            AutocompliteText = building.ToString();
+            builder.AppendAddressPart(Country);
+            AutocompliteText = builder.ToString();
 
-            building = new StringBuilder(Settlement);
-            building.Append("," + Region);
-            building.Append("," + AO);
-            building.Append("," + Province);
-            building.Append("," + Country + ",");
-            SearchQuery = building.ToString();
+            builder = new StringBuilder(Settlement);
+            builder.Append("," + Region);
+            builder.Append("," + AO);
+            builder.Append("," + Province);
+            builder.Append("," + Country + ",");
+            SearchQuery = builder.ToString();
         }
 
         public override string ToString()
